@@ -330,6 +330,8 @@ public class MainMenu : MonoBehaviour
 		time_start = Time.realtimeSinceStartup;
 		Time.timeScale = 1;
 		
+		tapjoy = GetComponent("TapJoyCode") as TapJoyCode;
+		
 		mobileIntegration.inicializar();
 		
 		mobileIntegration.trackPageView(Application.loadedLevelName);
@@ -936,10 +938,9 @@ public class MainMenu : MonoBehaviour
 			// reused as the top margin.
 			rect_level = new Rect((i%6)*(bm+bw)+bm2, (i/6)*(bh+bm)+bm2, bw, bh);
 			
+			stars = PlayerPrefs.GetInt("LevelComplete_"+currentWorld+"_"+(i+1),0);
 			if(!LevelSelection.isLite || (i<LevelSelection.LevelsUnlocked[currentWorld]) || world_unlocked )
 			{
-				stars = PlayerPrefs.GetInt("LevelComplete_"+currentWorld+"_"+(i+1),0);
-				
 				// A level with no stars after a level that is not done is shown as blocked. Levels
 				// are opened in order, and stars must also reach LevelStarsNeeded.
 				if(stars==0 && !prev_done)
@@ -1026,9 +1027,8 @@ public class MainMenu : MonoBehaviour
 				{
 					AudioSource.PlayClipAtPoint(click_clip, transform.position);
 					
-					// The check needs strictly more coins than the price. A balance exactly equal
-					// to era_unlock_price goes to the coins screen instead of the confirmation.
-					if(num_coins > LevelSelection.era_unlock_price)
+					// Coins that reach the price ask to confirm the unlock; fewer go to the coins screen.
+					if(num_coins >= LevelSelection.era_unlock_price)
 					{
 						alerta_buttons=true;
 						alerta_waiting = true;
@@ -1094,7 +1094,7 @@ public class MainMenu : MonoBehaviour
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
 			if(GUI.Button(new Rect(Screen.width*0.6f, Screen.height*0.8f, Screen.width*0.34f, Screen.width*0.34f*tex_unlock.height/tex_unlock.width),"",levelbuttonstyle))
 			{
-				if(num_coins > LevelSelection.era_unlock_price)
+				if(num_coins >= LevelSelection.era_unlock_price)
 				{
 					alerta_buttons=true;
 					alerta_waiting = true;
@@ -1337,7 +1337,7 @@ public class MainMenu : MonoBehaviour
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
 			if(GUI.Button(new Rect(Screen.width*0.25f, Screen.height*0.56f, Screen.width*0.5f, Screen.width*0.5f*tex_unlock.height/tex_unlock.width),"",levelbuttonstyle))
 			{
-				if(num_coins > LevelSelection.era_unlock_price)
+				if(num_coins >= LevelSelection.era_unlock_price)
 				{
 					alerta_buttons=true;
 					alerta_waiting = true;
