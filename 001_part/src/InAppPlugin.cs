@@ -13,6 +13,7 @@ public class InAppPlugin : MonoBehaviour
 
     private bool oldUser;
     private bool needToUpdate;
+    private bool sending;
     // number of monies
     private int numMonies;
     // num rupees 10
@@ -30,8 +31,8 @@ public class InAppPlugin : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-
-
+        dID = GetDeviceID();
+        StartCoroutine(userAuth());
     }
 
     void addItem(string itemID, int num)
@@ -45,9 +46,12 @@ public class InAppPlugin : MonoBehaviour
 
     }
 
-    void userAuth()
+    IEnumerator userAuth()
     {
-       
+        yield return StartCoroutine(userExists());
+        if (!oldUser)
+            yield return StartCoroutine(addUserToDB());
+        retrieveUserData();
     }
 
  
@@ -95,7 +99,7 @@ public class InAppPlugin : MonoBehaviour
 
     void retrieveUserData()
     {
-       
+        StartCoroutine(remote_getMonies());
     }
 
     IEnumerator remote_getMonies()
@@ -123,7 +127,16 @@ public class InAppPlugin : MonoBehaviour
 
     void updateRemoteDB()
     {
+        // one send at a time; after a failure the rupees still wait and are sent again
+        if (!sending && PlayerPrefs.GetInt("numRupeesToSend", 0) > 0)
+            StartCoroutine(sendRupees());
+    }
 
+    IEnumerator sendRupees()
+    {
+        sending = true;
+        yield return StartCoroutine(remoteDBNeedsUpdate(PlayerPrefs.GetInt("numRupeesToSend", 0)));
+        sending = false;
     }
 
     IEnumerator remoteDBNeedsUpdate(int num)
@@ -155,7 +168,7 @@ public class InAppPlugin : MonoBehaviour
 
     String GetDeviceID()
     {
-        string strDeviceID = string.Empty;
+        string strDeviceID = SystemInfo.deviceUniqueIdentifier;
 
         return strDeviceID;
     }
