@@ -117,7 +117,7 @@ namespace UnityEngine
 			}
 			catch (System.Exception e)
 			{
-				System.Console.WriteLine(e);
+				PlayerLoop.Event(e.ToString());
 				done = true;
 			}
 		}

@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static List<GameObject> Objects = new List<GameObject>();
 		/// <summary>What the last frame drew.</summary>
 		public static List<Drawn> Drawn = new List<Drawn>();
-		/// <summary>OpenURL, LoadLevel and Quit, in order.</summary>
+		/// <summary>OpenURL, LoadLevel, Quit and the scripts' exceptions, in order.</summary>
 		public static List<string> Events = new List<string>();
 		public static bool Quit;
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
@@ -97,7 +97,7 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				Console.WriteLine(script.GetType().Name + "." + method + ": " + e.InnerException);
+				Event(script.GetType().Name + "." + method + ": " + e.InnerException);
 			}
 		}
 
