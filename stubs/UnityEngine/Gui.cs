@@ -17,11 +17,17 @@ namespace UnityEngine
 		internal static List<Rect> lastWindows = new List<Rect>();
 		static bool inWindow;
 
-		static Rect Record(string kind, string name, Rect r)
+		/// <summary>The rect mapped through GUI.matrix.</summary>
+		static Rect OnScreen(Rect r)
 		{
 			Vector3 p = matrix.MultiplyPoint(new Vector3(r.x, r.y, 0));
 			Vector3 q = matrix.MultiplyPoint(new Vector3(r.xMax, r.yMax, 0));
-			Rect onScreen = new Rect(p.x, p.y, q.x - p.x, q.y - p.y);
+			return new Rect(p.x, p.y, q.x - p.x, q.y - p.y);
+		}
+
+		static Rect Record(string kind, string name, Rect r)
+		{
+			Rect onScreen = OnScreen(r);
 			PlayerLoop.Drawn.Add(new Drawn { kind = kind, name = name, rect = onScreen });
 			return onScreen;
 		}
@@ -66,8 +72,7 @@ namespace UnityEngine
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
 		{
-			Vector3 p = matrix.MultiplyPoint(new Vector3(clientRect.x, clientRect.y, 0));
-			windows.Add(new Rect(p.x, p.y, clientRect.width * matrix.scale.x, clientRect.height * matrix.scale.y));
+			windows.Add(OnScreen(clientRect));
 			inWindow = true;
 			func(id);
 			inWindow = false;
@@ -194,7 +199,7 @@ namespace UnityEngine
 	public struct Matrix4x4
 	{
 		Vector3 move;
-		internal Vector3 scale;
+		Vector3 scale;
 
 		public static Matrix4x4 identity { get { return TRS(Vector3.zero, Quaternion.identity, Vector3.one); } }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (4.x API): objects, components and scripts, plain but working.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -42,9 +43,8 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName)
 		{
-			foreach (Component c in gameObject.components.ToArray())
-				if (c is MonoBehaviour)
-					PlayerLoop.Call((MonoBehaviour)c, methodName);
+			foreach (MonoBehaviour script in gameObject.Scripts())
+				PlayerLoop.Call(script, methodName);
 		}
 	}
 
@@ -69,6 +69,11 @@ namespace UnityEngine
 			c.gameObject = this;
 			components.Add(c);
 			return c;
+		}
+
+		internal MonoBehaviour[] Scripts()
+		{
+			return components.OfType<MonoBehaviour>().ToArray();
 		}
 
 		public Component GetComponent(string type)

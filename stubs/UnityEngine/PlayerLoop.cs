@@ -43,9 +43,7 @@ namespace UnityEngine
 			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 			foreach (GameObject o in Objects.ToArray())
 				if (o.active)
-					foreach (Component c in o.components)
-						if (c is MonoBehaviour)
-							scripts.Add((MonoBehaviour)c);
+					scripts.AddRange(o.Scripts());
 			foreach (MonoBehaviour s in scripts)
 				if (!s.started)
 				{
@@ -73,9 +71,8 @@ namespace UnityEngine
 		static void Load()
 		{
 			foreach (GameObject o in Objects)
-				foreach (Component c in o.components)
-					if (c is MonoBehaviour)
-						Call((MonoBehaviour)c, "OnDestroy");
+				foreach (MonoBehaviour script in o.Scripts())
+					Call(script, "OnDestroy");
 			Objects.Clear();
 			coroutines.Clear();
 			if (!Scenes.Contains(pending))
