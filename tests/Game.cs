@@ -51,6 +51,13 @@ public abstract class Game
 		get { return PlayerLoop.Events.LastOrDefault(); }
 	}
 
+	/// <summary>World 1's first levels done, each stored as 1+stars.</summary>
+	protected void Completed(int levels, int stored)
+	{
+		for (int i = 1; i <= levels; i++)
+			PlayerPrefs.SetInt("LevelComplete_0_" + i, stored);
+	}
+
 	/// <summary>From the intro to world 1's levels.</summary>
 	protected void OpenLevels()
 	{

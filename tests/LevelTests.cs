@@ -44,7 +44,7 @@ public class LevelTests : Game
 	public void PauseResumeRestartAndLeaveByButtonAndBackKey()
 	{
 		Boot();
-		PlayerPrefs.SetInt("LevelComplete_0_1", 4);
+		Completed(1, 4);
 		OpenLevels();
 		Play(2);
 		Do("tap 64 64");
@@ -107,8 +107,7 @@ public class LevelTests : Game
 	{
 		Boot();
 		LevelSelection.isLite = false;
-		for (int i = 1; i <= 5; i++)
-			PlayerPrefs.SetInt("LevelComplete_0_" + i, 4);
+		Completed(5, 4);
 		OpenLevels();
 		Won(2);
 		Assert.Equal("LoadLevel era1_03", Last);
@@ -145,8 +144,7 @@ public class LevelTests : Game
 	{
 		Boot();
 		TapjoyService.CreditForTest(LevelSelection.era_unlock_price);
-		PlayerPrefs.SetInt("LevelComplete_0_1", 4);
-		PlayerPrefs.SetInt("LevelComplete_0_2", 4);
+		Completed(2, 4);
 		OpenLevels();
 		Won(3);
 		Assert.True(Shows("You have 100"));

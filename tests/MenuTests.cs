@@ -97,7 +97,7 @@ public class MenuTests : Game
 	public void LevelListShowsStarsBlocksAndLoadsTheLevelScene()
 	{
 		Boot();
-		PlayerPrefs.SetInt("LevelComplete_0_1", 4);
+		Completed(1, 4);
 		OpenLevels();
 		Assert.Equal(3, PlayerLoop.Drawn.FindAll(d => d.name == "star" && d.rect.width < 20 && d.rect.x < 150).Count);
 		Assert.True(Shows("You have 3"));
@@ -120,8 +120,7 @@ public class MenuTests : Game
 	public void StarTotalOfALiteWorldCountsEachLevelOnce()
 	{
 		Boot();
-		for (int i = 1; i <= 3; i++)
-			PlayerPrefs.SetInt("LevelComplete_0_" + i, 4);
+		Completed(3, 4);
 		OpenLevels();
 		Assert.True(Shows("You have 9"));
 	}
@@ -131,8 +130,7 @@ public class MenuTests : Game
 	{
 		Boot();
 		LevelSelection.isLite = false;
-		for (int i = 1; i <= 4; i++)
-			PlayerPrefs.SetInt("LevelComplete_0_" + i, 2);
+		Completed(4, 2);
 		OpenLevels();
 		Assert.True(Shows("You have 4") && Shows("9 needed"));
 		TapLevel(5);
