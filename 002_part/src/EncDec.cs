@@ -7,7 +7,7 @@ public class EncDec
 {
 	public static string getWorldChain(int world, string secret, string deviceId)
 	{
-		return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(world+"|"+deviceId+"|"+secret)));
+		return BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(world+"|"+deviceId+"|"+secret))).Replace("-", "");
 	}
 	
 	public static bool isWorldChainCorrect(string chain, int world, string secret, string deviceId)
