@@ -143,25 +143,27 @@ public class LevelTests : Game
 	public void CoinsPolledFromTapjoyAfterTheLastFreeLevelUnlockTheWorld()
 	{
 		Boot();
-		TapjoyService.CreditForTest(LevelSelection.era_unlock_price);
 		Completed(2, 4);
 		OpenLevels();
-		Won(3);
-		Assert.True(Shows("You have 100"));
-		Do("tap 64 416", "wait 2");
-		Assert.InRange(X("era2"), 209, 213);
-		Assert.Single(PlayerLoop.Drawn, d => d.name == "candau");
-		Do("drag 200 700 240", "wait 2", "tap 400 240", "wait 1");
-		TapLevel(4);
-		Assert.True(Shows("You have 100 coins. Unlocking this era will cost you 100 coins. Are you sure?"));
-		Do("tap 480 328", "wait 0.1");
-		Assert.NotEqual("", PlayerPrefs.GetString("World0", ""));
-		Assert.True(Shows("4") && !Shows("unlock_era"));
-		Do("tap 64 416", "wait 1", "drag 500 100 240", "wait 2", "tap 400 240", "wait 1");
 		TapLevel(4);
 		Assert.True(Shows("You have 0") && Shows("You need 100 coins to fully unlock all levels in this era and disable ads. Tap this button to get free coins:"));
 		Do("tap 64 416", "wait 1");
-		Assert.True(Shows("unlock_era"));
+		TapjoyService.CreditForTest(LevelSelection.era_unlock_price);
+		Won(3);
+		Assert.True(Shows("You have 100"));
+		Do("tap 400 344");
+		Assert.True(Shows("You have 100 coins. Unlocking this era will cost you 100 coins. Are you sure?"));
+		Do("tap 480 328", "wait 0.1");
+		Assert.True(EncDec.isWorldChainCorrect(PlayerPrefs.GetString("World0", ""), 0, "WORLD_CHAIN_SECRET", SystemInfo.deviceUniqueIdentifier));
+		Assert.Equal("", PlayerPrefs.GetString("World1", ""));
+		Do("tap 64 416", "wait 2");
+		Assert.InRange(X("era2"), 209, 213);
+		Assert.Single(PlayerLoop.Drawn, d => d.name == "candau");
+		Do("tap 400 240", "wait 1");
+		TapLevel(4);
+		Do("tap 480 328", "wait 0.1");
+		Assert.NotEqual("", PlayerPrefs.GetString("World1", ""));
+		Assert.False(Shows("unlock_era"));
 	}
 
 	[Fact]

@@ -1078,18 +1078,7 @@ public class MainMenu : MonoBehaviour
 		
 		if(!world_unlocked && LevelSelection.isLite)
 		{
-			// The answer to the unlock confirmation is read on the first frame after the alert
-			// closes. alerta_waiting ties that answer to this dialog rather than to the quit
-			// prompt.
-			if(alerta_waiting && !alerta_visible)
-			{
-				alerta_waiting = false;
-				if(alerta_result)
-				{
-					PlayerPrefs.SetString("World"+currentWorld, EncDec.getWorldChain(currentWorld, "WORLD_CHAIN_SECRET", SystemInfo.deviceUniqueIdentifier));
-					num_coins -= LevelSelection.era_unlock_price;
-				}
-			}
+			readUnlockAnswer();
 			
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
 			if(GUI.Button(new Rect(Screen.width*0.6f, Screen.height*0.8f, Screen.width*0.34f, Screen.width*0.34f*tex_unlock.height/tex_unlock.width),"",levelbuttonstyle))
@@ -1285,6 +1274,22 @@ public class MainMenu : MonoBehaviour
 	}
 	
 	
+	// The answer to the unlock confirmation, on the level list or the propose-unlock screen, is
+	// read on the first frame after the alert closes. alerta_waiting ties that answer to this
+	// dialog rather than to the quit prompt.
+	public void readUnlockAnswer()
+	{
+		if(alerta_waiting && !alerta_visible)
+		{
+			alerta_waiting = false;
+			if(alerta_result)
+			{
+				PlayerPrefs.SetString("World"+currentWorld, EncDec.getWorldChain(currentWorld, "WORLD_CHAIN_SECRET", SystemInfo.deviceUniqueIdentifier));
+				num_coins -= LevelSelection.era_unlock_price;
+			}
+		}
+	}
+	
 	public void drawCoinsPurchase()
 	{
 		default_anchor = TextAnchor.UpperCenter;
@@ -1324,6 +1329,8 @@ public class MainMenu : MonoBehaviour
 			// stays at its in-memory value.
 			num_coins = tapjoy.tapPoints;
 		}
+		
+		readUnlockAnswer();
 		
 		default_anchor = TextAnchor.UpperCenter;
 			showLabel(Screen.width*0.22f, Screen.height*0.2f, Screen.width*0.5f, Screen.height*0.2f, 30, "You have "+num_coins);
