@@ -148,6 +148,7 @@ public class LevelTests : Game
 		TapLevel(4);
 		Assert.True(Shows("You have 0") && Shows("You need 100 coins to fully unlock all levels in this era and disable ads. Tap this button to get free coins:"));
 		Do("tap 64 416", "wait 1");
+		Assert.True(Shows("unlock_era"));
 		TapjoyService.CreditForTest(LevelSelection.era_unlock_price);
 		Won(3);
 		Assert.True(Shows("You have 100"));
@@ -159,7 +160,9 @@ public class LevelTests : Game
 		Do("tap 64 416", "wait 2");
 		Assert.InRange(X("era2"), 209, 213);
 		Assert.Single(PlayerLoop.Drawn, d => d.name == "candau");
-		Do("tap 400 240", "wait 1");
+		Do("drag 200 700 240", "wait 2", "tap 400 240", "wait 1");
+		Assert.True(Shows("4") && !Shows("unlock_era"));
+		Do("tap 64 416", "wait 1", "drag 500 100 240", "wait 2", "tap 400 240", "wait 1");
 		TapLevel(4);
 		Do("tap 480 328", "wait 0.1");
 		Assert.NotEqual("", PlayerPrefs.GetString("World1", ""));
