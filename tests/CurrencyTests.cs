@@ -57,7 +57,8 @@ public class CurrencyTests : Game
 	{
 		File.WriteAllText(prefs, "numRupeesToSend\t5\n");
 		Boot(url);
-		Until(() => (bool)Plugin("needToUpdate"));
+		Until(() => (bool)Plugin("needToUpdate") && Time.realtimeSinceStartup > 6);
+		Assert.DoesNotContain(PlayerLoop.Events, e => e.Contains("FormatException"));
 		Assert.Equal(5, PlayerPrefs.GetInt("numRupeesToSend", 0));
 		server.Start(url);
 		Ask("addUserToDB");

@@ -120,8 +120,10 @@ public class InAppPlugin : MonoBehaviour
         yield return fromURL;
 
 
-        // set the number of monies
-        numMonies = int.Parse(fromURL.text);
+        // set the number of monies; a failed request or an answer that is no number leaves them as they were
+        int monies;
+        if (int.TryParse(fromURL.text, out monies))
+            numMonies = monies;
 
     }
 
