@@ -36,6 +36,14 @@ public abstract class Game
 			Program.Command(c);
 	}
 
+	/// <summary>Holds a key over several frames, as a finger on the back button does.</summary>
+	protected void Hold(KeyCode key)
+	{
+		Input.keys.Add(key);
+		Do("wait 0.2");
+		Input.keys.Remove(key);
+	}
+
 	protected bool Shows(string name)
 	{
 		return PlayerLoop.Drawn.Exists(d => d.name == name);

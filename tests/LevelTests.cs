@@ -53,7 +53,7 @@ public class LevelTests : Game
 		Do("tap 560 328");
 		Assert.False(Shows("Paused"));
 		Assert.Equal(1, Time.timeScale);
-		Do("key Escape");
+		Hold(KeyCode.Escape);
 		Assert.True(Shows("Paused"));
 		Do("tap 400 328", "wait 0.1");
 		Assert.Equal("LoadLevel era1_02", Last);

@@ -145,8 +145,10 @@ public class MenuTests : Game
 	public void BackKeyAsksToLeaveAndStepsBackWithAGuard()
 	{
 		Boot();
-		Do("wait 8", "key Escape");
+		Do("wait 8");
+		Hold(KeyCode.Escape);
 		Assert.True(Shows("Leave the tracks?"));
+		Assert.False(PlayerLoop.Quit);
 		Do("tap 320 328", "tap 400 260", "key Escape");
 		Assert.True(Shows("era1"));
 		Do("wait 1", "key Escape", "wait 1");

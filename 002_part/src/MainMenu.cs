@@ -342,15 +342,15 @@ public class MainMenu : MonoBehaviour
 	
 	public void Update()
 	{
-		if(Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+		if(Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 		{
 			// Escape steps back one screen: world selection to the menu, levels to worlds, and
 			// coins to levels. Each step resets time_start so the guard restarts.
 			if(state<=2)
 			{
-				// The 1-second guard blocks a held Escape, which GetKey reports every frame, from
-				// re-triggering the action. A second press while the alert is open quits
-				// immediately.
+				// GetKeyDown reports a held Escape once, and the 1-second guard blocks two quick
+				// presses from re-triggering the action. A second press while the alert is open
+				// quits immediately.
 				if(Time.realtimeSinceStartup-time_start>1) //prevent error for two quick successive presses
 				if(!alerta_visible)
 				{

@@ -193,7 +193,7 @@ public class WorldUpdater: MonoBehaviour {
 		// escape button / back button on android
 		if(Application.platform==RuntimePlatform.Android)
 		{
-			if(Input.GetKey(KeyCode.Home) || Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
+			if(Input.GetKeyDown(KeyCode.Home) || Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu))
 			{
 				// state 0 is the ready/tutorial screen, 1 is playing, 2 is paused; back from ready
 				// or pause leaves to scene 0, during play it pauses instead.

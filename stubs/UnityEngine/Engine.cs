@@ -72,6 +72,7 @@ namespace UnityEngine
 		public static HashSet<KeyCode> keys = new HashSet<KeyCode>(); // host: keys held
 		public static List<Touch> touches = new List<Touch>(); // host
 		internal static bool wasHeld;
+		internal static HashSet<KeyCode> wasKeys = new HashSet<KeyCode>();
 
 		internal static bool released { get { return wasHeld && !mouseHeld; } }
 		internal static Vector2 guiPosition { get { return new Vector2(mousePosition.x, Screen.height - mousePosition.y); } }
@@ -87,9 +88,10 @@ namespace UnityEngine
 			return mouseHeld && !wasHeld;
 		}
 
-		public static bool GetKey(KeyCode key)
+		/// <summary>Held this frame and not the last.</summary>
+		public static bool GetKeyDown(KeyCode key)
 		{
-			return keys.Contains(key);
+			return keys.Contains(key) && !wasKeys.Contains(key);
 		}
 
 		public static Touch GetTouch(int index)

@@ -64,6 +64,7 @@ namespace UnityEngine
 				Call(s, "OnGUI");
 			}
 			Input.wasHeld = Input.mouseHeld;
+			Input.wasKeys = new HashSet<KeyCode>(Input.keys);
 			if (pending != null)
 				Load();
 		}
