@@ -137,6 +137,11 @@ public class LevelTests : Game
 		Assert.Equal("OpenURL " + LevelSelection.market_url_full, Last);
 		Do("tap 64 416");
 		Assert.True(Shows("playbg"));
+		MainMenu.currentWorld = 1;
+		MainMenu.currentLevel = 3;
+		MainMenu.loadNextLevel();
+		Do("wait 0.1", "tap 736 416", "wait 2");
+		Assert.InRange(X("era3"), 209, 213);
 	}
 
 	[Fact]

@@ -1225,11 +1225,11 @@ public class MainMenu : MonoBehaviour
 					state = 5;
 					last_state = 5;
 				}else{
-					// scrollOffset and scrollCurrent both start at the old world's position, and
-					// scrollDest points at the new one. The strip therefore animates from the
+					// scrollOffset starts at the old world's position, with no drag in scrollCurrent,
+					// and scrollDest points at the new one. The strip therefore animates from the
 					// finished world to the next when the menu reloads.
 					scrollOffset =-currentWorld*(bw_w+bm);
-					scrollCurrent = -currentWorld*(bw_w+bm);
+					scrollCurrent = 0;
 					
 					currentWorld++;
 					
@@ -1372,7 +1372,7 @@ public class MainMenu : MonoBehaviour
 				// Leaving this screen moves on to the next world. The strip animates there with
 				// the same unlock fade that loadNextLevel uses.
 				scrollOffset =-currentWorld*(bw_w+bm);
-				scrollCurrent = -currentWorld*(bw_w+bm);
+				scrollCurrent = 0;
 				
 				currentWorld ++;
 				
@@ -1397,7 +1397,7 @@ public class MainMenu : MonoBehaviour
 				last_state = 3;
 				
 				scrollOffset =-currentWorld*(bw_w+bm);
-				scrollCurrent = -currentWorld*(bw_w+bm);
+				scrollCurrent = 0;
 				
 				currentWorld ++;
 				
