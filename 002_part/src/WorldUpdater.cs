@@ -235,7 +235,7 @@ public class WorldUpdater: MonoBehaviour {
             	Ray ray = camera.ScreenPointToRay (Input.GetTouch(i).position);
             	// Only layer 9 is hit; its objects receive OnMouseUp as if clicked.
             	int layerMask = 1 << 9; // <- Este valor de la máscara representa el mundo en el que solo intervienen colliders (y rbodies) del tipo TouchableTNT, TouchableTrain o TouchableVagon 
-            	if (Physics.Raycast(ray, out rch, layerMask)) 
+            	if (Physics.Raycast(ray, out rch, Mathf.Infinity, layerMask)) 
 					rch.transform.SendMessage("OnMouseUp");
         	}
 		

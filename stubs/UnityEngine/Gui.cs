@@ -216,6 +216,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Infinity = float.PositiveInfinity;
+
 		public static float Abs(float f)
 		{
 			return System.Math.Abs(f);

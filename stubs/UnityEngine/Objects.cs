@@ -180,7 +180,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		/// <summary>No colliders exist in the stand-in, so nothing is hit.</summary>
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
 			hit = new RaycastHit();
 			return false;
