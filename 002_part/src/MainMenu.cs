@@ -744,6 +744,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 		
+		buttonstyle.normal.background = (Texture2D)null;
 		if(GUI.Button(rect_button_gplus,tex_gplus, buttonstyle))
 		{
 			if(state == 2)
