@@ -69,6 +69,7 @@ public class InAppPlugin : MonoBehaviour
         // wait until done
         yield return fromURL;
 
+        fromURL.Dispose();
     }
 
     IEnumerator userExists()
@@ -86,6 +87,7 @@ public class InAppPlugin : MonoBehaviour
         {
             oldUser = true;
         }
+        fromURL.Dispose();
     }
 
 
@@ -124,6 +126,7 @@ public class InAppPlugin : MonoBehaviour
         int monies;
         if (int.TryParse(fromURL.text, out monies))
             numMonies = monies;
+        fromURL.Dispose();
 
     }
 
@@ -166,6 +169,7 @@ public class InAppPlugin : MonoBehaviour
         {
             needToUpdate = true;
         }
+        fromURL.Dispose();
     }
 
     String GetDeviceID()

@@ -193,7 +193,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A real HTTP POST of the form; text is the answer, "" when the request fails.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static HttpClient client = new HttpClient();
 		Task<string> answer;
@@ -218,5 +218,8 @@ namespace UnityEngine
 
 		public bool isDone { get { return answer.IsCompleted; } }
 		public string text { get { return answer.IsCompleted ? answer.Result : ""; } }
+
+		/// <summary>Nothing native is held here; the shared client stays open.</summary>
+		public void Dispose() { }
 	}
 }
