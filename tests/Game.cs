@@ -36,12 +36,11 @@ public abstract class Game
 			Program.Command(c);
 	}
 
-	/// <summary>Holds a key over several frames, as a finger on the back button does.</summary>
+	/// <summary>Holds a key over several frames, as a finger on the back button does, then releases it a frame before the next command.</summary>
 	protected void Hold(KeyCode key)
 	{
 		Input.keys.Add(key);
-		Do("wait 0.2");
-		Input.keys.Remove(key);
+		Do("wait 0.2", "key " + key);
 	}
 
 	protected bool Shows(string name)
