@@ -174,9 +174,7 @@ public class InAppPlugin : MonoBehaviour
 
     String GetDeviceID()
     {
-        string strDeviceID = SystemInfo.deviceUniqueIdentifier;
-
-        return strDeviceID;
+        return SystemInfo.deviceUniqueIdentifier;
     }
 
     void OnDestroy()

@@ -146,7 +146,7 @@ public class MainMenu : MonoBehaviour
 			
 			showLabel(Screen.width*xmargin, Screen.height*xmargin, Screen.width*(1-2*xmargin), Screen.height*(1-3*xmargin), 40, alerta_text);
 			
-			buttonstyle.normal.background = (Texture2D)null;
+			buttonstyle.normal.background = null;
 			// The full-screen window keeps the alert buttons clickable above the menu buttons
 			// drawn in this pass.
 			GUI.Window(0,new Rect(0,0,Screen.width,Screen.height),showAlertaWindow,"",buttonstyle);
@@ -744,7 +744,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 		
-		buttonstyle.normal.background = (Texture2D)null;
+		buttonstyle.normal.background = null;
 		if(GUI.Button(rect_button_gplus,tex_gplus, buttonstyle))
 		{
 			if(state == 2)
@@ -1140,9 +1140,7 @@ public class MainMenu : MonoBehaviour
 	
 	 public static void showLabel(float x, float y, float w, float h, float fs, string text)
 	 {
-		GUIStyle style = null;
-		
-		style = new GUIStyle();
+		GUIStyle style = new GUIStyle();
 		
 		style.font = (Font)Resources.Load("Fonts/GLAWB");
 		style.normal.textColor = Color.white;
@@ -1154,7 +1152,7 @@ public class MainMenu : MonoBehaviour
 		// Text is drawn at a scale relative to an 800-pixel-wide reference. For example, fs 60 on
 		// an 800-pixel screen gives ez 0.5. The rect is divided by ez so that it covers the same
 		// screen area once scaled.
-		float ez = fs/120f*(((float)Screen.width+0)/800f);
+		float ez = fs/120f*(Screen.width/800f);
 		
 		Rect r = new Rect(x/ez, y/ez, w/ez, h/ez);
 		

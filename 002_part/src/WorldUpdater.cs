@@ -496,7 +496,7 @@ public class WorldUpdater: MonoBehaviour {
 			MainMenu.default_anchor = TextAnchor.UpperLeft;
 			MainMenu.showLabel(Screen.width*0.84f,0,Screen.width*0.19f,Screen.height*0.2f,30,""+gold_earned+"/"+targetMoney);	
 			// HUD rectangles are sized from screen width so the icons stay square.
-			r_gold = new Rect(Screen.width*0.785f,Screen.width*0+Screen.height*0,Screen.width*0.05f,Screen.width*0.05f);	
+			r_gold = new Rect(Screen.width*0.785f,0,Screen.width*0.05f,Screen.width*0.05f);	
 			buttonstyle.normal.background = (Texture2D)tex_gold;
 			GUI.Button(r_gold,"",buttonstyle);
 		}
@@ -505,7 +505,7 @@ public class WorldUpdater: MonoBehaviour {
 		{
 			MainMenu.default_anchor = TextAnchor.UpperLeft;
 			MainMenu.showLabel(Screen.width*0.75f,0,Screen.width*0.1f,Screen.height*0.2f,30,""+num_tnt_restantes);	
-			r_gold = new Rect(Screen.width*0.685f,(0-Screen.width)*0.01f,Screen.width*0.06f,Screen.width*0.06f);	
+			r_gold = new Rect(Screen.width*0.685f,-Screen.width*0.01f,Screen.width*0.06f,Screen.width*0.06f);	
 			buttonstyle.normal.background = (Texture2D)tex_bomb;
 			GUI.Button(r_gold,"",buttonstyle);
 		}
