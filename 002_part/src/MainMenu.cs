@@ -1150,33 +1150,33 @@ public class MainMenu : MonoBehaviour
 		style.wordWrap = true;
 		
 		// Text is drawn at a scale relative to an 800-pixel-wide reference. For example, fs 60 on
-		// an 800-pixel screen gives ez 0.5. The rect is divided by ez so that it covers the same
+		// an 800-pixel screen gives scale 0.5. The rect is divided by scale so that it covers the same
 		// screen area once scaled.
-		float ez = fs/120f*(Screen.width/800f);
+		float scale = fs/120f*(Screen.width/800f);
 		
-		Rect r = new Rect(x/ez, y/ez, w/ez, h/ez);
+		Rect r = new Rect(x/scale, y/scale, w/scale, h/scale);
 		
-		Matrix4x4 mez = GUI.matrix;
+		Matrix4x4 old_matrix = GUI.matrix;
 		
-		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, Vector3.one*ez);
+		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, Vector3.one*scale);
 		
 		// The dark copy is offset by 0.2% of screen width in screen space to give a drop shadow.
 		// The white copy is then drawn over it.
-		float e = 0.002f/ez;
+		float shadow_offset = 0.002f/scale;
 		
 		style.normal.textColor = new Color(0.1f, 0.1f, 0.1f, 0.7f);
-		r.x+=Screen.width*e;
-		r.y+=Screen.width*e;
+		r.x+=Screen.width*shadow_offset;
+		r.y+=Screen.width*shadow_offset;
 		GUI.Label(r, text,style);
 		
 		style.normal.textColor = Color.white;
-		r.x-=Screen.width*e;
-		r.y-=Screen.width*e;
+		r.x-=Screen.width*shadow_offset;
+		r.y-=Screen.width*shadow_offset;
 		GUI.Label(r, text,style);
 		
 		
 		
-		GUI.matrix = mez;
+		GUI.matrix = old_matrix;
 		
 		// The anchor is reset after every call. Callers set default_anchor just before the one
 		// label it should affect.

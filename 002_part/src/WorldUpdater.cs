@@ -24,7 +24,7 @@ public class WorldUpdater: MonoBehaviour {
 	[HideInInspector]
 	public int finish_result;
 	
-	GameObject[] respawns;
+	GameObject[] trains;
 	GameObject txt;
 	
 	GUIStyle textstyle;
@@ -60,7 +60,7 @@ public class WorldUpdater: MonoBehaviour {
 	AudioClip ding_clip;
 	AudioClip yahoo_clip;
 	AudioClip try_again_clip;
-	bool is_yahoo;
+	bool result_sound_played;
 	
 	GUIStyle buttonstyle;
 	
@@ -141,7 +141,7 @@ public class WorldUpdater: MonoBehaviour {
 		// missing since tex_ready is dereferenced.
 		rect_bg2 = new Rect(0,0,Screen.width*0.38f,Screen.width*0.38f*tex_ready.height/tex_ready.width);
 		
-		respawns = GameObject.FindGameObjectsWithTag("Player");
+		trains = GameObject.FindGameObjectsWithTag("Player");
 		
 		txt = GameObject.Find("wintext");
 		if(txt != null)
@@ -249,31 +249,31 @@ public class WorldUpdater: MonoBehaviour {
 	/// </summary>
 	public int checkFinal()
 	{
-		bool x = true;
+		bool all_arrived = true;
 		bool fail = false;
-		TrainMovement _tren;
+		TrainMovement movement;
 		
-		foreach (GameObject respawn_aux in respawns) 
+		foreach (GameObject train in trains) 
 		{
-			_tren = respawn_aux.GetComponent("TrainMovement") as TrainMovement;
+			movement = train.GetComponent("TrainMovement") as TrainMovement;
 			// Violet trains and wagons don't need to arrive for the level to be over.
-			if(_tren.color!=TRAIN_COLOR.violet && !_tren.is_wagon && !_tren.finalizado)
-				x = false;
+			if(movement.color!=TRAIN_COLOR.violet && !movement.is_wagon && !movement.finalizado)
+				all_arrived = false;
 			
-			if(!_tren.is_wagon && _tren.finalizado && !_tren.finalizado_ok)
+			if(!movement.is_wagon && movement.finalizado && !movement.finalizado_ok)
 				fail = true;
 				
 			// A derailed train only counts as failure after it has been derailed for 3 seconds, so
 			// its fall can finish playing.
-			if(_tren.descarrilado==1)
-				if(_tren.tiempo_descarrilado >= 3) // i.e. esperamos 3 segundos para que caiga por completo
+			if(movement.descarrilado==1)
+				if(movement.tiempo_descarrilado >= 3) // i.e. esperamos 3 segundos para que caiga por completo
 					fail = true;			
 		}
 				
 
 		if(fail)
 			return 1;
-		else if(!x)
+		else if(!all_arrived)
 			return 0;
 		else if(gold_earned >= targetMoney)
 			return 2;
@@ -333,7 +333,7 @@ public class WorldUpdater: MonoBehaviour {
 		{
 			
 			float start_ready_time = Time.realtimeSinceStartup - start_time;
-			Rect r2; // Rectángulo auxiliar para las estrellas
+			Rect rect_star; // Rectángulo auxiliar para las estrellas
 			
 			// Fades the Ready panel out over the first 0.5 s after play starts, alpha 1 to 0.
 			if( (Time.realtimeSinceStartup - start_time)<0.5f)
@@ -362,21 +362,21 @@ public class WorldUpdater: MonoBehaviour {
 				
 				if(end==2)
 				{
-					// is_yahoo makes the win or lose sound play only once.
-					if(!is_yahoo)
+					// result_sound_played makes the win or lose sound play only once.
+					if(!result_sound_played)
 					{
 						AudioSource.PlayClipAtPoint(yahoo_clip,transform.position);
-						is_yahoo = true;
+						result_sound_played = true;
 						
 						if(end==2)
 							time_finish = Time.realtimeSinceStartup;
 					}
 
 				}
-				else if(end>0 && !is_yahoo)
+				else if(end>0 && !result_sound_played)
 				{
 					AudioSource.PlayClipAtPoint(try_again_clip,transform.position);
-					is_yahoo = true;
+					result_sound_played = true;
 				}
 			
 				if((Time.realtimeSinceStartup - start_time)>0.5f)
@@ -445,10 +445,10 @@ public class WorldUpdater: MonoBehaviour {
 							if(scale>1)
 								scale = 1;
 							
-							r2 = new Rect(Screen.width/2f-2*size+i*(size*1.5f)+size*(1-scale)/2,
+							rect_star = new Rect(Screen.width/2f-2*size+i*(size*1.5f)+size*(1-scale)/2,
 								Screen.height*0.4f+size*(1-scale)/2,size*scale,size*scale);	
 							
-							GUI.Button(r2,"",buttonstyle);	
+							GUI.Button(rect_star,"",buttonstyle);	
 						}
 					}
 					
@@ -489,25 +489,25 @@ public class WorldUpdater: MonoBehaviour {
 	
 	public void showHUD()
 	{
-		Rect r_gold = new Rect();
+		Rect rect_icon = new Rect();
 		
 		if(targetMoney>0)
 		{
 			MainMenu.default_anchor = TextAnchor.UpperLeft;
 			MainMenu.showLabel(Screen.width*0.84f,0,Screen.width*0.19f,Screen.height*0.2f,30,""+gold_earned+"/"+targetMoney);	
 			// HUD rectangles are sized from screen width so the icons stay square.
-			r_gold = new Rect(Screen.width*0.785f,0,Screen.width*0.05f,Screen.width*0.05f);	
+			rect_icon = new Rect(Screen.width*0.785f,0,Screen.width*0.05f,Screen.width*0.05f);	
 			buttonstyle.normal.background = (Texture2D)tex_gold;
-			GUI.Button(r_gold,"",buttonstyle);
+			GUI.Button(rect_icon,"",buttonstyle);
 		}
 		
 		if(has_tnt)
 		{
 			MainMenu.default_anchor = TextAnchor.UpperLeft;
 			MainMenu.showLabel(Screen.width*0.75f,0,Screen.width*0.1f,Screen.height*0.2f,30,""+num_tnt_restantes);	
-			r_gold = new Rect(Screen.width*0.685f,-Screen.width*0.01f,Screen.width*0.06f,Screen.width*0.06f);	
+			rect_icon = new Rect(Screen.width*0.685f,-Screen.width*0.01f,Screen.width*0.06f,Screen.width*0.06f);	
 			buttonstyle.normal.background = (Texture2D)tex_bomb;
-			GUI.Button(r_gold,"",buttonstyle);
+			GUI.Button(rect_icon,"",buttonstyle);
 		}
 	}
 	
