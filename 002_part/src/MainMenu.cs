@@ -437,7 +437,6 @@ public class MainMenu : MonoBehaviour
 		float alpha = 1;
 		float zoom = 1;
 		Vector3 v = new Vector3();
-		int i;
 		
 		if(state == 0)
 		{
